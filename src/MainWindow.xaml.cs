@@ -19,7 +19,7 @@ using GGD_Wpf.Strorage.Xml;
 using GGD_Wpf.WpfForm;
 using GGD_Wpf.WpfForm.ContentDlg;
 using Microsoft.VisualBasic.FileIO;
-using Microsoft.Windows.Controls.Ribbon;
+using System.Windows.Controls.Ribbon;
 using Microsoft.Win32;
 
 namespace ImageCombaattler
@@ -900,7 +900,10 @@ namespace ImageCombaattler
 			BackgroundColorPanel.LoadElement(node);
 
 			//タイルをクリア
-			TileGrid.Children.Clear();
+			if (ContanerCollection.OfType<CombineContaner>().Count() > 0)
+			{
+				TileGrid.Children.Clear();
+			}
 
 			foreach (CombineContaner contaner in ContanerCollection)
 			{
@@ -950,7 +953,10 @@ namespace ImageCombaattler
 			BackgroundColorPanel.LoadElement(node);
 
 			//タイルをクリア
-			TileGrid.Children.Clear();
+			if (ContanerCollection.OfType<CombineContaner>().Count() > 0)
+			{
+				TileGrid.Children.Clear();
+			}
 
 			foreach (CombineContaner contaner in ContanerCollection)
 			{
@@ -1423,6 +1429,7 @@ namespace ImageCombaattler
 			// At startup the default project is created once and reopened on later runs.
 			if (!FileSystem.DirectoryExists(projInfor.ProjDir))
 			{
+				ClearData();
 				CreateNewProj();
 			}
 			else

@@ -1,0 +1,9 @@
+namespace GGD
+{
+	/// <summary>
+	/// 内部ライブラリ
+	/// </summary>
+	public class CrossOther
+	{
+	}
+}
