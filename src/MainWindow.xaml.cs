@@ -264,6 +264,9 @@ namespace ImageCombaattler
 				//ドラッグドロップ
 				DragDrop.DoDragDrop(TileGrid, sender, DragDropEffects.Move);
 
+				//ドラッグオブジェクトを空に（クリックだけで終わったときも残さない）
+				dragDropObj = new DataObject();
+
 				if (_SelectCell != null)
 				{
 					_SelectCell.BorderBrush = Brushes.Transparent;
@@ -1113,10 +1116,17 @@ namespace ImageCombaattler
 
 					string OutDir = projInfor.ConfigPath + "/" + FileName;
 
+					// A different image with the same file name gets a numbered name, so it does
+					// not replace the copy that is already there.
+					for (int i = 1; System.IO.File.Exists(OutDir) && !System.IO.File.ReadAllBytes(OutDir).SequenceEqual(System.IO.File.ReadAllBytes(imgCont.Source.LocalPath)); i++)
+					{
+						OutDir = projInfor.ConfigPath + "/" + System.IO.Path.GetFileNameWithoutExtension(FileName) + "(" + i + ")" + System.IO.Path.GetExtension(FileName);
+					}
+
 					newContaner.path = new Uri(OutDir);
 
-					// An image is copied into ConfigPath only when no file of that name exists
-					// there. Two sources with the same file name therefore share the first copy.
+					// An image is copied into ConfigPath only when no file with the same contents
+					// and name is there yet.
 					if (!System.IO.File.Exists(OutDir))
 					{
 						FileSystem.CopyFile(imgCont.Source.LocalPath, OutDir, true);
@@ -1189,7 +1199,11 @@ namespace ImageCombaattler
 
 		private void CopyCommandBinding_Executed(object sender, ExecutedRoutedEventArgs e)
 		{
-			// This assumes a tile has been selected by clicking or dragging.
+			// Nothing is copied until a tile has been selected by clicking or dragging.
+			if (SelectCell == null)
+			{
+				return;
+			}
 			ImageContent imgContent = (ImageContent)this.SelectCell.DataContext;
 
 			clipItem = imgContent.Clone() as ImageContent;
@@ -1199,6 +1213,10 @@ namespace ImageCombaattler
 
 		private void CutCommandBinding_Executed(object sender, ExecutedRoutedEventArgs e)
 		{
+			if (SelectCell == null)
+			{
+				return;
+			}
 			ImageContent imgContent = (ImageContent)this.SelectCell.DataContext;
 
 			clipItem = imgContent.Clone() as ImageContent;
@@ -1211,6 +1229,10 @@ namespace ImageCombaattler
 		private void PasteCommandBinding_Executed(object sender, ExecutedRoutedEventArgs e)
 		{
 			Border border = SelectCell;
+			if (border == null)
+			{
+				return;
+			}
 			// The clip item itself is assigned, not a copy, so repeated pastes share one
 			// ImageContent.
 			border.DataContext = clipItem;
