@@ -152,8 +152,8 @@ namespace ImageCombaattler
 			this.InitializeComponent();
 
 			//レイアウト初期化
-			int colMaxNum = (int)TileX.Value;
-			int rowMaxNum = (int)TileY.Value;
+			int colMaxNum = TileX.Value;
+			int rowMaxNum = TileY.Value;
 
 			for (int addTileX = 0; addTileX < colMaxNum; addTileX++)
 			{
@@ -216,8 +216,6 @@ namespace ImageCombaattler
 			string[] filePaths = e.Data.GetData(DataFormats.FileDrop) as string[];
 			if (filePaths != null)
 			{
-				bool isFirstSet = false;
-
 				foreach (string filePath in filePaths)
 				{
 					string ext = System.IO.Path.GetExtension(filePath).ToLower();
@@ -233,8 +231,7 @@ namespace ImageCombaattler
 								ImageContent imgContent = new ImageContent();
 
 								imgContent.Source = new Uri(filePath);
-								BitmapSource bitmapSource = extendImgSrc.Load(imgContent.Source, true);
-								imgContent.imgSrc = bitmapSource;
+								imgContent.imgSrc = extendImgSrc.Load(imgContent.Source, true);
 								Image image = new Image();
 								//タイルに合わせて伸ばす
 								image.Stretch = Stretch.Fill;
@@ -242,8 +239,6 @@ namespace ImageCombaattler
 
 								tile.Child = image;
 								tile.DataContext = imgContent;
-
-								isFirstSet = true;
 								break;
 							}
 						}
@@ -392,7 +387,7 @@ namespace ImageCombaattler
 
 			// The grid width is fixed at ChipX times TileX, so the star-sized new columns split it
 			// into equal chip-wide columns.
-			TileGrid.Width = (int)ChipX.Value * (int)TileX.Value;
+			TileGrid.Width = ChipX.Value * TileX.Value;
 
 			BitmapSetting.Width = TileGrid.Width;
 
@@ -459,7 +454,7 @@ namespace ImageCombaattler
 
 			CellControlShow();
 
-			TileGrid.Height = (int)ChipY.Value * (int)TileY.Value;
+			TileGrid.Height = ChipY.Value * TileY.Value;
 
 			BitmapSetting.Height = TileGrid.Height;
 
@@ -476,8 +471,8 @@ namespace ImageCombaattler
 				int borderRow = Grid.GetRow(border);
 				border.Visibility = Visibility.Visible;
 
-				int lessCol = (int)TileX.Value - 1;
-				int lessRow = (int)TileY.Value - 1;
+				int lessCol = TileX.Value - 1;
+				int lessRow = TileY.Value - 1;
 
 				// Tiles outside the current counts are hidden rather than removed, so hidden tiles
 				// must be skipped wherever tiles are read visually.
@@ -495,7 +490,7 @@ namespace ImageCombaattler
 				columnDefinitions.Width = new GridLength(ChipX.Value);
 			}
 
-			TileGrid.Width = (int)ChipX.Value * (int)TileX.Value;
+			TileGrid.Width = ChipX.Value * TileX.Value;
 
 			BitmapSetting.Width = TileGrid.Width;
 
@@ -509,7 +504,7 @@ namespace ImageCombaattler
 				rowDefinitions.Height = new GridLength(ChipY.Value);
 			}
 
-			TileGrid.Height = (int)ChipY.Value * (int)TileY.Value;
+			TileGrid.Height = ChipY.Value * TileY.Value;
 
 			BitmapSetting.Height = TileGrid.Height;
 
@@ -741,8 +736,8 @@ namespace ImageCombaattler
 						if (node.Attribute("id").Value == "GridTile")
 						{
 							//グリッドレイアウト初期化
-							int colMaxNum = (int)TileX.Value;
-							int rowMaxNum = (int)TileY.Value;
+							int colMaxNum = TileX.Value;
+							int rowMaxNum = TileY.Value;
 
 							// Every cell must exist before the saved tiles are matched to it by
 							// column and row below. Cells that already exist are reused.
@@ -1521,8 +1516,7 @@ namespace ImageCombaattler
 		{
 			int x = Grid.GetColumn(tile);
 			int y = Grid.GetRow(tile);
-			Border setItem = CreateTill(x, y);
-			return setItem;
+			return CreateTill(x, y);
 		}
 
 		//指定した座標にタイルを作成
