@@ -159,7 +159,7 @@ namespace ImageCombaattler
 			{
 				for (int addTileY = 0; addTileY < rowMaxNum; addTileY++)
 				{
-					CreateTill(addTileX, addTileY);
+					CreateTile(addTileX, addTileY);
 				}
 			}
 
@@ -365,18 +365,18 @@ namespace ImageCombaattler
 				if (addTileX <= 0)
 				{
 
-					if (TryContainsTill(newMaxTileX, addTileY) == false)
+					if (TryContainsTile(newMaxTileX, addTileY) == false)
 					{
-						CreateTill(newMaxTileX, addTileY);
+						CreateTile(newMaxTileX, addTileY);
 					}
 				}
 				else
 				{
 					for (int contX = oldMaxTileX; contX <= newMaxTileX; contX++)
 					{
-						if (TryContainsTill(contX, addTileY) == false)
+						if (TryContainsTile(contX, addTileY) == false)
 						{
-							CreateTill(contX, addTileY);
+							CreateTile(contX, addTileY);
 						}
 					}
 				}
@@ -434,18 +434,18 @@ namespace ImageCombaattler
 			{
 				if (addTileY <= 0)
 				{
-					if (TryContainsTill(addTileX, newMaxTileY) == false)
+					if (TryContainsTile(addTileX, newMaxTileY) == false)
 					{
-						CreateTill(addTileX, newMaxTileY);
+						CreateTile(addTileX, newMaxTileY);
 					}
 				}
 				else
 				{
 					for (int contY = oldMaxTileY; contY <= newMaxTileY; contY++)
 					{
-						if (TryContainsTill(addTileX, contY) == false)
+						if (TryContainsTile(addTileX, contY) == false)
 						{
-							CreateTill(addTileX, contY);
+							CreateTile(addTileX, contY);
 						}
 					}
 				}
@@ -745,9 +745,9 @@ namespace ImageCombaattler
 							{
 								for (int addRow = 0; addRow < rowMaxNum; addRow++)
 								{
-									if (TryContainsTill(addCol, addRow) == false)
+									if (TryContainsTile(addCol, addRow) == false)
 									{
-										CreateTill(addCol, addRow);
+										CreateTile(addCol, addRow);
 									}
 								}
 							}
@@ -909,7 +909,7 @@ namespace ImageCombaattler
 
 				if (contaner.path == null)
 				{
-					border = CreateTill(contaner.cellX, contaner.cellY);
+					border = CreateTile(contaner.cellX, contaner.cellY);
 				}
 				else
 				{
@@ -962,7 +962,7 @@ namespace ImageCombaattler
 
 				if (contaner.path == null)
 				{
-					border = CreateTill(contaner.cellX, contaner.cellY);
+					border = CreateTile(contaner.cellX, contaner.cellY);
 				}
 				else
 				{
@@ -971,8 +971,8 @@ namespace ImageCombaattler
 					// can move with its folder.
 					string FileName = System.IO.Path.GetFileName(contaner.path.LocalPath);
 
-					string OutDir = projInfor.ConfigPath + "/" + FileName;
-					contaner.path =new Uri(OutDir);
+					string OutPath = projInfor.ConfigPath + "/" + FileName;
+					contaner.path =new Uri(OutPath);
 
 					border = CreateImgGrid(wpfImgSrc.load(contaner.path));
 					TileGrid.Children.Add(border);
@@ -1022,14 +1022,14 @@ namespace ImageCombaattler
 
 				if (contaner.path == null)
 				{
-					border = CreateTill(contaner.cellX, contaner.cellY);
+					border = CreateTile(contaner.cellX, contaner.cellY);
 				}
 				else
 				{
 					string FileName = System.IO.Path.GetFileName(contaner.path.LocalPath);
 
-					string OutDir = projInfor.ConfigPath + "/" + FileName;
-					contaner.path =new Uri(OutDir);
+					string OutPath = projInfor.ConfigPath + "/" + FileName;
+					contaner.path =new Uri(OutPath);
 
 					border = CreateImgGrid(wpfImgSrc.load(contaner.path));
 					TileGrid.Children.Add(border);
@@ -1079,7 +1079,7 @@ namespace ImageCombaattler
 		void SaveDocument()
 		{
 			//保存
-			XNamespace aw = "http://author.example/tilemap";
+			XNamespace ns = "http://author.example/tilemap";
 			XDeclaration xd = new XDeclaration("1.0", "utf-8", "yes");
 
 
@@ -1109,22 +1109,22 @@ namespace ImageCombaattler
 				{
 					string FileName = System.IO.Path.GetFileName(imgCont.Source.LocalPath);
 
-					string OutDir = projInfor.ConfigPath + "/" + FileName;
+					string OutPath = projInfor.ConfigPath + "/" + FileName;
 
 					// A different image with the same file name gets a numbered name, so it does
 					// not replace the copy that is already there.
-					for (int i = 1; System.IO.File.Exists(OutDir) && !System.IO.File.ReadAllBytes(OutDir).SequenceEqual(System.IO.File.ReadAllBytes(imgCont.Source.LocalPath)); i++)
+					for (int i = 1; System.IO.File.Exists(OutPath) && !System.IO.File.ReadAllBytes(OutPath).SequenceEqual(System.IO.File.ReadAllBytes(imgCont.Source.LocalPath)); i++)
 					{
-						OutDir = projInfor.ConfigPath + "/" + System.IO.Path.GetFileNameWithoutExtension(FileName) + "(" + i + ")" + System.IO.Path.GetExtension(FileName);
+						OutPath = projInfor.ConfigPath + "/" + System.IO.Path.GetFileNameWithoutExtension(FileName) + "(" + i + ")" + System.IO.Path.GetExtension(FileName);
 					}
 
-					newContaner.path = new Uri(OutDir);
+					newContaner.path = new Uri(OutPath);
 
 					// An image is copied into ConfigPath only when no file with the same contents
 					// and name is there yet.
-					if (!System.IO.File.Exists(OutDir))
+					if (!System.IO.File.Exists(OutPath))
 					{
-						FileSystem.CopyFile(imgCont.Source.LocalPath, OutDir, true);
+						FileSystem.CopyFile(imgCont.Source.LocalPath, OutPath, true);
 					}
 
 					// From here on the tile points at the project copy, so later saves and exports
@@ -1136,17 +1136,17 @@ namespace ImageCombaattler
 				contanerCol.Add(newContaner);
 			}
 
-			XElement rootProjInfo = contanerCol.SaveElement(aw);
-			XElement colorRoot = BackgroundColorPanel.SaveElement(aw);
-			XElement informationRoot = projInfor.SaveElement(aw);
+			XElement rootProjInfo = contanerCol.SaveElement(ns);
+			XElement colorRoot = BackgroundColorPanel.SaveElement(ns);
+			XElement informationRoot = projInfor.SaveElement(ns);
 
-			XElement BitmapSettingRoot = BitmapSetting.SaveElement(aw);
+			XElement BitmapSettingRoot = BitmapSetting.SaveElement(ns);
 
-			XElement appData = new XElement(aw + "ini", new XAttribute("version", appInfo.FileVersion));
+			XElement appData = new XElement(ns + "ini", new XAttribute("version", appInfo.FileVersion));
 
 			//保存
 			XDocument xdoc = new XDocument(xd,
-				new XElement(aw + "GGD", appData, rootProjInfo, colorRoot, informationRoot, BitmapSettingRoot)
+				new XElement(ns + "GGD", appData, rootProjInfo, colorRoot, informationRoot, BitmapSettingRoot)
 			);
 			xmlBinary.Save(projInfor.ProjPath, xdoc);
 		}
@@ -1179,9 +1179,9 @@ namespace ImageCombaattler
 			{
 				for (int y = 0; y < TileY.Value; y++)
 				{
-					if (TryContainsTill(x, y) == false)
+					if (TryContainsTile(x, y) == false)
 					{
-						CreateTill(x, y);
+						CreateTile(x, y);
 					}
 				}
 			}
@@ -1330,15 +1330,15 @@ namespace ImageCombaattler
 						|| ext == "gif"
 						|| ext == "wmp")
 				{
-					ImageSeparateDlg imgSepalateDlg = new ImageSeparateDlg();
+					ImageSeparateDlg imgSeparateDlg = new ImageSeparateDlg();
 
 					string path = imageOfd.FileName;
 
 					if (extendImgSrc.getImageExts().Contains(System.IO.Path.GetExtension(path).ToLower()))
 					{
-						imgSepalateDlg.AddImage(path);
+						imgSeparateDlg.AddImage(path);
 						BitmapSource bmp = extendImgSrc.Load(path, true);
-						imgSepalateDlg.CellBackground = new ImageBrush(bmp);
+						imgSeparateDlg.CellBackground = new ImageBrush(bmp);
 
 
 						//画像の拡張子で保存ダイアログを設定
@@ -1350,41 +1350,41 @@ namespace ImageCombaattler
 						// DPI control exists. For example, 96 and 72 give 84.
 						DPI.Value = (int)((bmp.DpiX + bmp.DpiY) / 2);
 
-						imgSepalateDlg.CellGridW = bmp.PixelWidth;
-						imgSepalateDlg.CellGridH = bmp.PixelHeight;
+						imgSeparateDlg.CellGridW = bmp.PixelWidth;
+						imgSeparateDlg.CellGridH = bmp.PixelHeight;
 
 
-						bool? separateResult = imgSepalateDlg.ShowDialog();
+						bool? separateResult = imgSeparateDlg.ShowDialog();
 						if (separateResult == true && separateResult.HasValue)
 						{
 							// The grid is resized only when the first tile with a path arrives, so
 							// a split that yields no images leaves the grid unchanged.
 							bool isFirstSet = true;
 
-							foreach (CombineContaner tileCotainer in imgSepalateDlg.SeparateItems)
+							foreach (CombineContaner tileContainer in imgSeparateDlg.SeparateItems)
 							{
 
-								if (tileCotainer.path != null)
+								if (tileContainer.path != null)
 								{
 									if (isFirstSet == true)
 									{
-										ChipX.Value = imgSepalateDlg.CellW;
+										ChipX.Value = imgSeparateDlg.CellW;
 
 
-										ChipY.Value = imgSepalateDlg.CellH;
+										ChipY.Value = imgSeparateDlg.CellH;
 
-										TileX.Value = imgSepalateDlg.GridX;
+										TileX.Value = imgSeparateDlg.GridX;
 
-										TileY.Value = imgSepalateDlg.GridY;
+										TileY.Value = imgSeparateDlg.GridY;
 
 										//グリッドレイアウト初期化
 										for (int colIncre = 0; colIncre < TileX.Value; colIncre++)
 										{
 											for (int rowIncre = 0; rowIncre < TileY.Value; rowIncre++)
 											{
-												if (TryContainsTill(colIncre, rowIncre) == false)
+												if (TryContainsTile(colIncre, rowIncre) == false)
 												{
-													CreateTill(colIncre, rowIncre);
+													CreateTile(colIncre, rowIncre);
 												}
 											}
 										}
@@ -1398,7 +1398,7 @@ namespace ImageCombaattler
 									ImageContent imgContent = new ImageContent();
 
 
-									imgContent.Source = tileCotainer.path;
+									imgContent.Source = tileContainer.path;
 
 
 									imgContent.imgSrc = extendImgSrc.Load(imgContent.Source, true);
@@ -1410,8 +1410,8 @@ namespace ImageCombaattler
 										{
 											int borderCol = Grid.GetColumn(border);
 											int borderRow = Grid.GetRow(border);
-											if (borderCol == tileCotainer.cellX
-													&& tileCotainer.cellY == borderRow)
+											if (borderCol == tileContainer.cellX
+													&& tileContainer.cellY == borderRow)
 											{
 												Image image = new Image();
 												image.Stretch = Stretch.Fill;
@@ -1429,9 +1429,9 @@ namespace ImageCombaattler
 
 							// The default save name is placed in the folder chosen in the split
 							// dialog.
-							sfd.FileName = imgSepalateDlg.PathText + "\\NewFile.tilemap";
+							sfd.FileName = imgSeparateDlg.PathText + "\\NewFile.tilemap";
 
-							BitmapSetting = imgSepalateDlg.BitmapSettingsFirst;
+							BitmapSetting = imgSeparateDlg.BitmapSettingsFirst;
 						}
 
 					}
@@ -1499,7 +1499,7 @@ namespace ImageCombaattler
 		}
 
 		//タイルに指定の座標のタイルがあるかどうか
-		bool TryContainsTill(int x, int y)
+		bool TryContainsTile(int x, int y)
 		{
 			bool ret = false;
 
@@ -1512,15 +1512,15 @@ namespace ImageCombaattler
 		}
 
 		//指定したボーダーをタイルに作成
-		Border CreateTill(Border tile)
+		Border CreateTile(Border tile)
 		{
 			int x = Grid.GetColumn(tile);
 			int y = Grid.GetRow(tile);
-			return CreateTill(x, y);
+			return CreateTile(x, y);
 		}
 
 		//指定した座標にタイルを作成
-		Border CreateTill(int x, int y)
+		Border CreateTile(int x, int y)
 		{
 			//タイルを作成
 			byte[] blockColors = { 0, 0, 0, 0 };

@@ -37,15 +37,15 @@ namespace GGD_Wpf.Tests
 		public void ProjectFileRoundTripsTilesAndOtherElementsLeaveCollectionEmpty()
 		{
 			// SaveDocument の形で書き、LoadVersion1200 のように全要素を渡す
-			XNamespace aw = "http://author.example/tilemap";
+			XNamespace ns = "http://author.example/tilemap";
 			StorageProjInfo projInfo = new StorageProjInfo();
 			projInfo.Init("p");
 			projInfo.ProjDir = dir;
 			projInfo.ProjExt = "tilemap";
 			CombineContanerCollection saved = MakeCollection(dir);
 			XDocument xdoc = new XDocument(new XDeclaration("1.0", "utf-8", "yes"),
-				new XElement(aw + "GGD", new XElement(aw + "ini", new XAttribute("version", "1.2.0.0")),
-					saved.SaveElement(aw), projInfo.SaveElement(aw)));
+				new XElement(ns + "GGD", new XElement(ns + "ini", new XAttribute("version", "1.2.0.0")),
+					saved.SaveElement(ns), projInfo.SaveElement(ns)));
 			XmlStreamBinary xmlBinary = new XmlStreamBinary();
 			xmlBinary.Save(projInfo.ProjPath, xdoc);
 
@@ -59,7 +59,7 @@ namespace GGD_Wpf.Tests
 
 			Assert.Equal(new[] { 0, 2, 0 }, loaded.Select(c => c.Count));
 			AssertSame(saved, loaded[1]);
-			Assert.Null(projInfo.SaveElement(aw).Attribute("version"));
+			Assert.Null(projInfo.SaveElement(ns).Attribute("version"));
 		}
 
 		[Fact]
